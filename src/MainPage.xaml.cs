@@ -33,6 +33,18 @@ namespace FlipTest
         private List<string> imageList;
         private bool canFlip;
 
+        public MainPage()
+        {
+            this.InitializeComponent();
+            this.ScreenWidth = Window.Current.Bounds.Width;
+            this.ScreenHeight = Window.Current.Bounds.Height;
+            // The next and previous pictures are parked one screen width to either side.
+            this.FlippableWidth = this.ScreenWidth;
+            this.Loaded += MainPage_Loaded;
+            this.ManipulationDelta += MainPage_ManipulationDelta;
+            this.ManipulationCompleted += MainPage_ManipulationCompleted;
+        }
+
         private async void MainPage_Loaded(object sender, RoutedEventArgs e)
         {
             // Pictures are shown in the order GetFilesAsync returns the package's Images files.

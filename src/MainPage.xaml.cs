@@ -306,6 +306,16 @@ namespace FlipTest
                 transform.TranslateY = -(imageHeight - this.ScreenHeight);
             }
 
+            // A picture whose horizontal pan has brought one of its edges inside the screen lets the
+            // drag through to the page, which flips. With ScreenWidth 900, imageWidth 600 and
+            // TranslateX 35, 900 + 35 - 600 = 335 > 0, so the page may flip.
+            if ((transform.TranslateX > 0 && this.ScreenWidth + transform.TranslateX - imageWidth > 0)
+                || (transform.TranslateX < 0 && this.ScreenWidth - transform.TranslateX - imageWidth > 0))
+            {
+                this.canFlip = true;
+                return true;
+            }
+
             this.canFlip = false;
             return false;
         }

@@ -60,5 +60,43 @@ namespace FlipTest.Tests
             Assert.Equal("none x=0 y=0 scale=1\nnone x=900 y=0 scale=1\nnone x=-900 y=0 scale=1", displays[0]);
             Directory.Delete(folder, true);
         }
+
+        [Fact]
+        public void DragFlipsSnapsBackAndStopsAtBothEnds()
+        {
+            var next = "ms-appx:///Images/1.png x=-900 y=0 scale=1\n" +
+                "ms-appx:///Images/2.png x=0 y=0 scale=1\n" +
+                "ms-appx:///Images/3.png x=900 y=0 scale=1";
+            var back = "ms-appx:///Images/1.png x=0 y=0 scale=1\n" +
+                "ms-appx:///Images/2.png x=900 y=0 scale=1\n" +
+                "ms-appx:///Images/3.png x=-900 y=0 scale=1";
+
+            var displays = Run("drag -200 0\ndrag -350 0\ndrag 350 0\ndrag 350 0\n");
+            Assert.Equal(Launched, displays[1]);
+            Assert.Equal(next, displays[2]);
+            Assert.Equal(back, displays[3]);
+            // Refused on the first picture: it stays in view and the others stay parked.
+            var refused = displays[4].Split('\n');
+            Assert.StartsWith("ms-appx:///Images/1.png x=", refused[0]);
+            Assert.Equal(back.Split('\n')[1..], refused[1..]);
+
+            displays = Run("drag -350 0\ndrag -350 0\ndrag -350 0\n");
+            var last = displays[2].Split('\n');
+            Assert.Equal("ms-appx:///Images/3.png x=0 y=0 scale=1", last[2]);
+            refused = displays[3].Split('\n');
+            Assert.StartsWith("ms-appx:///Images/3.png x=", refused[2]);
+            Assert.Equal(last[..2], refused[..2]);
+        }
+
+        [Fact]
+        public void PinchZoomsAndDragPansWithinTheVerticalLimit()
+        {
+            var displays = Run("pinch 3\ndrag 0 500\ndrag -350 0\n");
+
+            Assert.StartsWith("ms-appx:///Images/1.png x=0 y=0 scale=3\n", displays[1]);
+            Assert.StartsWith("ms-appx:///Images/1.png x=0 y=450 scale=3\n", displays[2]);
+            Assert.StartsWith("ms-appx:///Images/1.png x=-350 y=400 scale=3\n", displays[3]);
+            Assert.EndsWith(Launched.Substring(Launched.IndexOf('\n')), displays[3]);
+        }
     }
 }

@@ -80,7 +80,7 @@ namespace Windows.UI.Xaml
             Console.WriteLine(operation.Pending == 0 ? "suspended" : "suspension not released");
         }
 
-        private static Grid Grid => ((Window.Current.Content as Frame)?.Content as Page)?.Content as Grid;
+        private static Grid Grid => (Grid)((Page)((Frame)Window.Current.Content).Content).Content;
 
         /// <summary>The picture in view: the Image parked at offset 0.</summary>
         private static Image InView => Grid.Children.OfType<Image>().First(image => ((PlaneProjection)image.Projection).GlobalOffsetX == 0);
@@ -89,10 +89,10 @@ namespace Windows.UI.Xaml
         private static void Drag(double x, double y)
         {
             var image = InView;
+            var delta = new Point(x / 10, y / 10);
             var cumulative = new Point(0, 0);
             for (int step = 0; step < 10; step++)
             {
-                var delta = new Point(x / 10, y / 10);
                 cumulative = new Point(cumulative.X + delta.X, cumulative.Y + delta.Y);
                 image.RaiseManipulationDelta(new ManipulationDeltaRoutedEventArgs
                 {

@@ -25,14 +25,10 @@ namespace Windows.Foundation
     {
         public Rect(double x, double y, double width, double height)
         {
-            this.X = x;
-            this.Y = y;
             this.Width = width;
             this.Height = height;
         }
 
-        public double X { get; }
-        public double Y { get; }
         public double Width { get; }
         public double Height { get; }
     }

@@ -28,14 +28,12 @@ namespace Windows.UI.Xaml
 
     public delegate void RoutedEventHandler(object sender, RoutedEventArgs e);
 
+    /// <summary>The stand-in runs an animation's end at once, so it keeps no time.</summary>
     public struct Duration
     {
         public Duration(TimeSpan timeSpan)
         {
-            this.TimeSpan = timeSpan;
         }
-
-        public TimeSpan TimeSpan { get; }
     }
 
     public class UIElement : DependencyObject

@@ -296,14 +296,15 @@ namespace FlipTest
             // This limits vertical pan so an edge of the image is not pulled inside the screen.
             // With ScreenHeight 800, imageHeight 1200 and TranslateY 500, 800 + 500 - 1200 = 100 >
             // 0, so TranslateY becomes 400. In the same case with -500, the branch below gives
-            // -400.
+            // -400. A picture no taller than the screen has its edges inside already, so it stays
+            // at 0.
             if (transform.TranslateY > 0 && this.ScreenHeight + transform.TranslateY - imageHeight > 0)
             {
-                transform.TranslateY = imageHeight - this.ScreenHeight;
+                transform.TranslateY = Math.Max(0, imageHeight - this.ScreenHeight);
             }
             else if (transform.TranslateY < 0 && this.ScreenHeight - transform.TranslateY - imageHeight > 0)
             {
-                transform.TranslateY = -(imageHeight - this.ScreenHeight);
+                transform.TranslateY = -Math.Max(0, imageHeight - this.ScreenHeight);
             }
 
             // A picture whose horizontal pan has brought one of its edges inside the screen lets the

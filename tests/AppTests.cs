@@ -91,12 +91,14 @@ namespace FlipTest.Tests
         [Fact]
         public void PinchZoomsAndDragPansWithinTheVerticalLimit()
         {
-            var displays = Run("pinch 3\ndrag 0 500\ndrag -350 0\n");
+            var displays = Run("drag 0 100\npinch 3\ndrag 0 500\ndrag -350 0\n");
 
-            Assert.StartsWith("ms-appx:///Images/1.png x=0 y=0 scale=3\n", displays[1]);
-            Assert.StartsWith("ms-appx:///Images/1.png x=0 y=450 scale=3\n", displays[2]);
-            Assert.StartsWith("ms-appx:///Images/1.png x=-350 y=400 scale=3\n", displays[3]);
-            Assert.EndsWith(Launched.Substring(Launched.IndexOf('\n')), displays[3]);
+            // Unzoomed, the picture is shorter than the screen: each step of the drag starts from 0.
+            Assert.StartsWith("ms-appx:///Images/1.png x=0 y=10 scale=1\n", displays[1]);
+            Assert.StartsWith("ms-appx:///Images/1.png x=0 y=0 scale=3\n", displays[2]);
+            Assert.StartsWith("ms-appx:///Images/1.png x=0 y=450 scale=3\n", displays[3]);
+            Assert.StartsWith("ms-appx:///Images/1.png x=-350 y=400 scale=3\n", displays[4]);
+            Assert.EndsWith(Launched.Substring(Launched.IndexOf('\n')), displays[4]);
         }
     }
 }

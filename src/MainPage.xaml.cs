@@ -285,10 +285,10 @@ namespace FlipTest
         private bool CanFlip(object sender)
         {
             var image = sender as Image;
-            if (image == null) { this.canFlip = true; return true; };
+            if (image == null) { this.canFlip = true; return true; }
 
             var transform = image.RenderTransform as CompositeTransform;
-            if (transform == null) { this.canFlip = true; return true; };
+            if (transform == null) { this.canFlip = true; return true; }
 
             var imageWidth = transform.ScaleX * image.ActualWidth;
             var imageHeight = transform.ScaleY * image.ActualHeight;

@@ -59,8 +59,8 @@ namespace FlipTest
             this.Pages = new List<Image>();
             this.Pages.Add(new Image()
             {
-                Stretch = Windows.UI.Xaml.Media.Stretch.None,
-                ManipulationMode = Windows.UI.Xaml.Input.ManipulationModes.All,
+                Stretch = Stretch.None,
+                ManipulationMode = ManipulationModes.All,
                 RenderTransform = new CompositeTransform(),
                 Projection = new PlaneProjection(),
                 RenderTransformOrigin = new Point(0.5, 0.5)
@@ -69,8 +69,8 @@ namespace FlipTest
             // currentPageIndex is 0.
             this.Pages.Add(new Image()
             {
-                Stretch = Windows.UI.Xaml.Media.Stretch.None,
-                ManipulationMode = Windows.UI.Xaml.Input.ManipulationModes.All,
+                Stretch = Stretch.None,
+                ManipulationMode = ManipulationModes.All,
                 RenderTransform = new CompositeTransform(),
                 Projection = new PlaneProjection() { GlobalOffsetX = this.FlippableWidth, },
                 RenderTransformOrigin = new Point(0.5, 0.5)
@@ -78,8 +78,8 @@ namespace FlipTest
             // Parked one width to the left, this image is slot 2, the previous picture.
             this.Pages.Add(new Image()
             {
-                Stretch = Windows.UI.Xaml.Media.Stretch.None,
-                ManipulationMode = Windows.UI.Xaml.Input.ManipulationModes.All,
+                Stretch = Stretch.None,
+                ManipulationMode = ManipulationModes.All,
                 RenderTransform = new CompositeTransform(),
                 Projection = new PlaneProjection() { GlobalOffsetX = -this.FlippableWidth, },
                 RenderTransformOrigin = new Point(0.5, 0.5)

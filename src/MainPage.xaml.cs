@@ -49,9 +49,9 @@ namespace FlipTest
         {
             // Pictures are shown in the order GetFilesAsync returns the package's Images files.
             var folder = await Windows.ApplicationModel.Package.Current.InstalledLocation.GetFolderAsync("Images");
-            var dir = await folder.GetFilesAsync();
+            var files = await folder.GetFilesAsync();
             this.imageList = new List<string>();
-            foreach (var file in dir)
+            foreach (var file in files)
             {
                 this.imageList.Add(string.Format("ms-appx:///Images/{0}", file.Name));
 

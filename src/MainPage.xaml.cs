@@ -201,18 +201,18 @@ namespace FlipTest
 
             foreach (var child in rootPanel.Children)
             {
-                var selectedPanelTransform = child.RenderTransform as CompositeTransform;
-                var selectedPanelProjection = child.Projection as PlaneProjection;
+                var transform = child.RenderTransform as CompositeTransform;
+                var projection = child.Projection as PlaneProjection;
 
                 if (translateX > 0)
                 {
                     // A right drag moves only the images at or left of centre. The image parked on
                     // the right stays put.
-                    selectedPanelTransform.TranslateX = selectedPanelProjection.GlobalOffsetX <= 0 ? translateX : 0;
+                    transform.TranslateX = projection.GlobalOffsetX <= 0 ? translateX : 0;
                 }
                 else if (translateX < 0)
                 {
-                    selectedPanelTransform.TranslateX = selectedPanelProjection.GlobalOffsetX >= 0 ? translateX : 0;
+                    transform.TranslateX = projection.GlobalOffsetX >= 0 ? translateX : 0;
                 }
             }
         }
@@ -228,22 +228,22 @@ namespace FlipTest
             //reset the transform properties
             foreach (var child in panels)
             {
-                var selectedPanelTransform = child.RenderTransform as CompositeTransform;
-                var selectedPanelProjection = child.Projection as PlaneProjection;
+                var transform = child.RenderTransform as CompositeTransform;
+                var projection = child.Projection as PlaneProjection;
                 // The slide is folded into the resting offset. An image pushed past one width
                 // wraps to the opposite side and becomes the new next or previous slot. With width
                 // 900 after a left move, offsets 0, 900 and -900 become -900, 0 and 900.
-                selectedPanelProjection.GlobalOffsetX = selectedPanelProjection.GlobalOffsetX + selectedPanelTransform.TranslateX;
-                if (selectedPanelProjection.GlobalOffsetX > FlippableWidth)
-                    selectedPanelProjection.GlobalOffsetX = -FlippableWidth;
-                else if (selectedPanelProjection.GlobalOffsetX < -FlippableWidth)
-                    selectedPanelProjection.GlobalOffsetX = FlippableWidth;
+                projection.GlobalOffsetX = projection.GlobalOffsetX + transform.TranslateX;
+                if (projection.GlobalOffsetX > FlippableWidth)
+                    projection.GlobalOffsetX = -FlippableWidth;
+                else if (projection.GlobalOffsetX < -FlippableWidth)
+                    projection.GlobalOffsetX = FlippableWidth;
                 // The position now lives in GlobalOffsetX, so the next gesture starts from zero
                 // translation and unit scale.
-                selectedPanelTransform.TranslateX = 0;
-                selectedPanelTransform.TranslateY = 0;
-                selectedPanelTransform.ScaleX = 1;
-                selectedPanelTransform.ScaleY = 1;
+                transform.TranslateX = 0;
+                transform.TranslateY = 0;
+                transform.ScaleX = 1;
+                transform.ScaleY = 1;
             }
 
             var sb = sender as Storyboard;
